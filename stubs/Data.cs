@@ -1,0 +1,37 @@
+// Stand-in for the Welririx console framework (Welririx.Data): the conditions a component loads by.
+// See README.md.
+using System.Collections.Generic;
+
+namespace Welririx.Data
+{
+    public enum ComparisonOperator
+    {
+        Equals
+    }
+
+    /// <summary>
+    /// A condition on one field (Table.Column) of a module's data
+    /// </summary>
+    public class IDOperativeByCommonID
+    {
+        public IDOperativeByCommonID(string p_Module, string p_Field, ComparisonOperator p_Operator, object p_Value)
+        {
+            Module = p_Module;
+            Field = p_Field;
+            Operator = p_Operator;
+            Value = p_Value;
+        }
+
+        public string Module { get; private set; }
+        public string Field { get; private set; }
+        public ComparisonOperator Operator { get; private set; }
+        public object Value { get; private set; }
+    }
+
+    /// <summary>
+    /// Conditions that a load must all meet
+    /// </summary>
+    public class DBOperativeCollection : List<IDOperativeByCommonID>
+    {
+    }
+}

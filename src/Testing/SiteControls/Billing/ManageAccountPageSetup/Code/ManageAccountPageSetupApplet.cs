@@ -797,7 +797,7 @@ namespace Welririx.Billing
                                 l_AccountPagePrefComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageGroupSetupComp.AccountPageGroupSetupKey;
                                 l_AccountPagePrefComp.User.UserKey = CurrentUser.UserKey;
 
-                                if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)1)
+                                if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)0)
                                 {
                                     l_bUpdatePagePref = true;
                                 }
@@ -936,7 +936,7 @@ namespace Welririx.Billing
                                     l_AccountPagePrefComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageQuickLinkSetupComp.AccountPageQLinkSetupKey;
                                     l_AccountPagePrefComp.User.UserKey = CurrentUser.UserKey;
 
-                                    if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)1)
+                                    if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)0)
                                     {
                                         l_bUpdatePagePref = true;
                                     }

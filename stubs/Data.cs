@@ -10,21 +10,17 @@ namespace Welririx.Data
     }
 
     /// <summary>
-    /// A condition on one field (Table.Column) of a module's data
+    /// A condition on one field (Table.Column) of a module's data: the field equals the value
     /// </summary>
     public class IDOperativeByCommonID
     {
         public IDOperativeByCommonID(string p_Module, string p_Field, ComparisonOperator p_Operator, object p_Value)
         {
-            Module = p_Module;
             Field = p_Field;
-            Operator = p_Operator;
             Value = p_Value;
         }
 
-        public string Module { get; private set; }
         public string Field { get; private set; }
-        public ComparisonOperator Operator { get; private set; }
         public object Value { get; private set; }
     }
 

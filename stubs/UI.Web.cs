@@ -23,7 +23,6 @@ namespace Welririx.UI.Web
 {
     public enum PageValidationMode
     {
-        Client,
         Server
     }
 

@@ -239,6 +239,7 @@ namespace Welririx.Billing.Tests
             AppletSession l_Session = Open();
             l_Session.Select("Preferences-Personal");
             l_Session.Type("ebResolvedActivitiesMostRecent", "0");
+            Assert.True(l_Session.SaveEnabled);
 
             Assert.True(l_Session.Click("OnSaveAccountPageSetup").IsSuccess);
             Assert.Equal("Entry is invalid.", l_Session.Applet.ValidationMessages["uccDetailInfo$ebResolvedActivitiesMostRecent"]);

@@ -11,7 +11,6 @@ namespace Welririx.Billing
         protected AccountPageSetup(string p_Kind)
         {
             Kind = p_Kind;
-            IsDefault = "N";
         }
 
         internal string Kind { get; private set; }

@@ -16,6 +16,11 @@ namespace ManageAccountPageConsole
 {
     public static class Program
     {
+        private static readonly Dictionary<string, string> s_Buttons = new Dictionary<string, string>
+        {
+            { "OnClickMoveRight", "btnMoveRight" }, { "OnClickMoveLeft", "btnMoveLeft" }, { "OnClickClear", "btnClear" }, { "OnSaveAccountPageSetup", "btnSave" }
+        };
+
         public static int Main(string[] p_Args)
         {
             Dictionary<string, string> l_Options = new Dictionary<string, string> { { "--db", "welririx.db" }, { "--user", "1" }, { "--grant", string.Join(",", Enum.GetNames(typeof(EAppUserPermission))) } };
@@ -64,6 +69,18 @@ namespace ManageAccountPageConsole
             }
             string l_Rest = p_Line.Substring(l_Words[0].Length).Trim();
             Control l_Control = (l_Words.Length > 1) ? p_Applet.Page.FindControl(Name(p_Applet, l_Words[1])) : null;
+            string l_ButtonId;
+            if (s_Buttons.TryGetValue(l_Words[0], out l_ButtonId))
+            {
+                l_Control = p_Applet.Page.FindControl(Name(p_Applet, l_ButtonId));
+            }
+            WebControl l_WebControl = l_Control as WebControl;
+            if (l_WebControl != null && !(l_WebControl.Enabled && l_WebControl.Visible))
+            {
+                // as in a browser, a disabled or hidden control takes no input
+                Console.WriteLine(l_WebControl.ID + " is disabled or hidden, skipped: " + p_Line);
+                return;
+            }
             switch (l_Words[0])
             {
                 case "expand":
@@ -108,12 +125,13 @@ namespace ManageAccountPageConsole
                     p_Applet.Close();
                     Console.WriteLine("closed");
                     return;
-                case "OnClickMoveRight":
-                case "OnClickMoveLeft":
-                case "OnClickClear":
-                case "OnSaveAccountPageSetup":
-                    Show(p_Applet, p_Line, p_Applet.RaiseEvent(l_Words[0], l_Words[0]));
-                    return;
+                default:
+                    if (l_ButtonId != null && l_Control != null)
+                    {
+                        Show(p_Applet, p_Line, p_Applet.RaiseEvent(Name(p_Applet, l_ButtonId), l_Words[0]));
+                        return;
+                    }
+                    break;
             }
             Console.WriteLine("unknown line, skipped: " + p_Line);
         }

@@ -140,12 +140,16 @@ namespace Welririx.UI.Web
             {
                 return NotFound(m_TreeId);
             }
-            TreeNode l_Parent = (m_ParentNodeId == "Root") ? null : l_Tree.FindNode(m_ParentNodeId);
-            if (l_Parent == null && m_ParentNodeId != "Root")
+            TreeNodeCollection l_Nodes = l_Tree.Nodes;
+            if (m_ParentNodeId != "Root")
             {
-                return new Result(this, 0, ResultSeverity.Error, "No tree node " + m_ParentNodeId);
+                TreeNode l_Parent = l_Tree.FindNode(m_ParentNodeId);
+                if (l_Parent == null)
+                {
+                    return new Result(this, 0, ResultSeverity.Error, "No tree node " + m_ParentNodeId);
+                }
+                l_Nodes = l_Parent.ChildNodes;
             }
-            TreeNodeCollection l_Nodes = (l_Parent == null) ? l_Tree.Nodes : l_Parent.ChildNodes;
             if (l_Nodes.Cast<TreeNode>().All(l_Node => l_Node.Value != m_Node.Value))
             {
                 l_Nodes.Add(m_Node);

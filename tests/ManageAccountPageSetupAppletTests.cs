@@ -272,6 +272,15 @@ namespace Welririx.Billing.Tests
             Assert.Equal("60", l_Reopened.Control<EditBox>("ebLogsLastDays").Text);
             Assert.False(l_Reopened.Control<CheckBox>("chkResolvedActivitiesLastDays").Checked);
             Assert.Equal("0", l_Reopened.Control<EditBox>("ebResolvedActivitiesLastDays").Text);
+
+            AppletSession l_Refused = Open(2, EAppUserPermission.AccountPagePersonalPreferEdit);
+            l_Refused.Select("Preferences-Default");
+            l_Refused.Check("chkLogsLastDays", false);
+            Result l_Result = l_Refused.Click("OnSaveAccountPageSetup");
+            Assert.False(l_Result.IsSuccess);
+            Assert.Contains("You have no permission to edit this setup.", l_Result.ToString());
+            l_Reopened.Select("Preferences-Default");
+            Assert.True(l_Reopened.Control<CheckBox>("chkLogsLastDays").Checked);
         }
 
         [Theory]
@@ -301,6 +310,12 @@ namespace Welririx.Billing.Tests
             Assert.Equal(new[] { l_Offered[2], l_Offered[1] }, l_Updated.Rows("gridRight"));
             Assert.Equal(l_Offered.Length, l_Updated.Rows("gridLeft").Length + 2);
             Assert.Equal(l_Offered[0], l_Updated.Rows("gridLeft").Last());
+
+            AppletSession l_Refused = Open(2, EAppUserPermission.AccountPagePersonalPreferEdit);
+            l_Refused.Select(p_NodeId);
+            l_Refused.Pick("gridLeft", 0);
+            l_Refused.Click("OnClickMoveRight");
+            Assert.False(l_Refused.Click("OnSaveAccountPageSetup").IsSuccess);
 
             AppletSession l_OtherUser = Open(2);
             l_OtherUser.Select(p_NodeId);

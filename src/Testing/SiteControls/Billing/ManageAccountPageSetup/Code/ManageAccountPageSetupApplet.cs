@@ -665,6 +665,16 @@ namespace Welririx.Billing
 
             string l_Pref_Prop_Str;
 
+            //Save only with the edit permission of the selected setup: its controls are disabled without it, a posted event is not
+            bool l_bDefault = (l_sSelectedOption == m_DEFAULT);
+            EAppUserPermission l_EditPermission = (l_sSelectedChoice == m_PANELS) ? (l_bDefault ? EAppUserPermission.AccountPageDefaultGroupEdit : EAppUserPermission.AccountPagePersonalGroupEdit)
+                : (l_sSelectedChoice == m_QUICKLINKS) ? (l_bDefault ? EAppUserPermission.AccountPageDefaultQuickLinkEdit : EAppUserPermission.AccountPagePersonalQuickLinkEdit)
+                : (l_bDefault ? EAppUserPermission.AccountPageDefaultPreferEdit : EAppUserPermission.AccountPagePersonalPreferEdit);
+            if (!CurrentUser.HasAccess((int)l_EditPermission))
+            {
+                return new Result(this, (long)ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSaveNoEditPermission", this));
+            }
+
             if (l_sSelectedChoice.CompareTo(m_PREFERENCES) == 0)
             {
                 if (ValidatePageControls())

@@ -99,23 +99,23 @@ namespace Welririx.Billing
             /// <summary>
             /// Component is null
             /// </summary>
-            public const long ComponentIsNull = (long)0;
+            public const long ComponentIsNull = 0;
             /// <summary>
             /// Fail opertion
             /// </summary>
-            public const long FAILOperation = (long)1;
+            public const long FAILOperation = 1;
             /// <summary>
             /// Object is null
             /// </summary>
-            public const long ObjectIsNull = (long)2;
+            public const long ObjectIsNull = 2;
             /// <summary>
             /// Invalid opertional request
             /// </summary>
-            public const long INVALIDOperation = (long)3;
+            public const long INVALIDOperation = 3;
             /// <summary>
             /// No Refresh
             /// </summary>
-            public const long NORefresh = (long)4;
+            public const long NORefresh = 4;
         }
         #endregion
 
@@ -225,7 +225,7 @@ namespace Welririx.Billing
             }
             else
             {
-                l_Result += new Result(this, (long)ResultCodesApplet.NORefresh, ResultSeverity.Error, Strings.LoadLocalString("InitialLoadUnabletoGenerateSetupChoices", this));
+                l_Result += new Result(this, ResultCodesApplet.NORefresh, ResultSeverity.Error, Strings.LoadLocalString("InitialLoadUnabletoGenerateSetupChoices", this));
                 return l_Result;
             }
 
@@ -286,13 +286,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_Result += new Result(this, (long)ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSelectNodeUnabletoGetSelectionID", this));
+                    l_Result += new Result(this, ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSelectNodeUnabletoGetSelectionID", this));
                     return l_Result;
                 }
             }
             else
             {
-                l_Result += new Result(this, (long)ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSelectNodeUnabletoFindTree", this));
+                l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSelectNodeUnabletoFindTree", this));
                 return l_Result;
             }
 
@@ -325,13 +325,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_Result += new Result(this, (long)ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoGetSelectionID", this));
+                    l_Result += new Result(this, ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoGetSelectionID", this));
                     return l_Result;
                 }
             }
             else
             {
-                l_Result += new Result(this, (long)ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoGenerateSetupTree", this));
+                l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoGenerateSetupTree", this));
                 return l_Result;
             }
 
@@ -364,7 +364,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_iOrder = (short)0;
+                    l_iOrder = 0;
                 }
 
                 object l_LeftControlValue = GetControlValue(GetDecoratedName(m_LeftGridId));
@@ -672,7 +672,7 @@ namespace Welririx.Billing
                 : (l_bDefault ? EAppUserPermission.AccountPageDefaultPreferEdit : EAppUserPermission.AccountPagePersonalPreferEdit);
             if (!CurrentUser.HasAccess((int)l_EditPermission))
             {
-                return new Result(this, (long)ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSaveNoEditPermission", this));
+                return new Result(this, ResultCodesApplet.INVALIDOperation, ResultSeverity.Error, Strings.LoadLocalString("OnSaveNoEditPermission", this));
             }
 
             if (l_sSelectedChoice.CompareTo(m_PREFERENCES) == 0)
@@ -807,11 +807,11 @@ namespace Welririx.Billing
                                 l_AccountPagePrefComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageGroupSetupComp.AccountPageGroupSetupKey;
                                 l_AccountPagePrefComp.User.UserKey = CurrentUser.UserKey;
 
-                                if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)0)
+                                if (l_AccountPagePrefComp.AccountPagePreferenceKey > 0)
                                 {
                                     l_bUpdatePagePref = true;
                                 }
-                                else if (l_AccountPagePrefComp.AccountPagePreferenceKey == (int)0)
+                                else if (l_AccountPagePrefComp.AccountPagePreferenceKey == 0)
                                 {
                                     l_bAddPagePref = true;
                                 }
@@ -946,11 +946,11 @@ namespace Welririx.Billing
                                     l_AccountPagePrefComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageQuickLinkSetupComp.AccountPageQLinkSetupKey;
                                     l_AccountPagePrefComp.User.UserKey = CurrentUser.UserKey;
 
-                                    if (l_AccountPagePrefComp.AccountPagePreferenceKey > (int)0)
+                                    if (l_AccountPagePrefComp.AccountPagePreferenceKey > 0)
                                     {
                                         l_bUpdatePagePref = true;
                                     }
-                                    else if (l_AccountPagePrefComp.AccountPagePreferenceKey == (int)0)
+                                    else if (l_AccountPagePrefComp.AccountPagePreferenceKey == 0)
                                     {
                                         l_bAddPagePref = true;
                                     }
@@ -1161,7 +1161,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    l_Result += new Result(this, (long)ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("LoadSetupChoiceNodesUnabletoGetTreeNote", this));
+                    l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("LoadSetupChoiceNodesUnabletoGetTreeNote", this));
                     return l_Result;
                 }
 
@@ -1196,13 +1196,13 @@ namespace Welririx.Billing
 
                     if (!l_Result.IsSuccess)
                     {
-                        l_Result += new Result(this, (long)ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoAddOptionNode", this));
+                        l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("UnabletoAddOptionNode", this));
                         return l_Result;
                     }
                 }
                 else
                 {
-                    l_Result += new Result(this, (long)ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("LoadOptionNodesUnabletoGetTreeNode", this));
+                    l_Result += new Result(this, ResultCodesApplet.FAILOperation, ResultSeverity.Error, Strings.LoadLocalString("LoadOptionNodesUnabletoGetTreeNode", this));
                     return l_Result;
                 }
 
@@ -1290,7 +1290,7 @@ namespace Welririx.Billing
                                     foreach (Welririx.Core.ConfigurationNew.Derived.Billing.TypeConfigElement l_TypeConfigElement in l_TypesConfigElement.Types)
                                     {
                                         l_iEmpKey++;
-                                        l_dtGridLeft.Rows.Add((int)1, l_iEmpKey, (int)0, l_TypeConfigElement.Value);
+                                        l_dtGridLeft.Rows.Add(1, l_iEmpKey, 0, l_TypeConfigElement.Value);
                                     }
                                 }
                             }
@@ -1308,7 +1308,7 @@ namespace Welririx.Billing
                                     {
                                         l_iGroupSetupKey = l_GroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey;
                                         l_iGroupLayoutKey = l_GroupLayoutComp.AccountPageGroupLayoutKey;
-                                        l_iDisplayOrder += (short)1;
+                                        l_iDisplayOrder += 1;
                                         l_sName = l_GroupLayoutComp.GroupName;
                                         l_dtGridRight.Rows.Add(l_iGroupSetupKey,
                                             l_iGroupLayoutKey,
@@ -1322,7 +1322,7 @@ namespace Welririx.Billing
                                         l_sName = l_GroupLayoutComp.GroupName;
                                         l_dtGridLeft.Rows.Add(l_iGroupSetupKey,
                                             l_iGroupLayoutKey,
-                                            (int)0,
+                                            0,
                                             l_sName);
                                     }
                                 }
@@ -1385,7 +1385,7 @@ namespace Welririx.Billing
                                     foreach (Welririx.Core.ConfigurationNew.Derived.Billing.TypeConfigElement l_TypeConfigElement in l_TypesConfigElement.Types)
                                     {
                                         l_iEmpKey++;
-                                        l_dtGridLeft.Rows.Add((int)1, l_iEmpKey, (int)0, l_TypeConfigElement.Value);
+                                        l_dtGridLeft.Rows.Add(1, l_iEmpKey, 0, l_TypeConfigElement.Value);
                                     }
                                 }
                             }
@@ -1403,7 +1403,7 @@ namespace Welririx.Billing
                                     {
                                         l_iGroupSetupKey = l_GroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey;
                                         l_iGroupLayoutKey = l_GroupLayoutComp.AccountPageGroupLayoutKey;
-                                        l_iDisplayOrder += (short)1;
+                                        l_iDisplayOrder += 1;
                                         l_sName = l_GroupLayoutComp.GroupName;
                                         l_dtGridRight.Rows.Add(l_iGroupSetupKey,
                                             l_iGroupLayoutKey,
@@ -1417,7 +1417,7 @@ namespace Welririx.Billing
                                         l_sName = l_GroupLayoutComp.GroupName;
                                         l_dtGridLeft.Rows.Add(l_iGroupSetupKey,
                                             l_iGroupLayoutKey,
-                                            (int)0,
+                                            0,
                                             l_sName);
                                     }
                                 }
@@ -1492,7 +1492,7 @@ namespace Welririx.Billing
                                     l_LinksTypeConfigElement = l_LinksTypeConfigElement_Loopvar;
 
                                     l_iEmpKey++;
-                                    l_dtGridLeft.Rows.Add((int)1, l_iEmpKey, (int)0, l_LinksTypeConfigElement.Name);
+                                    l_dtGridLeft.Rows.Add(1, l_iEmpKey, 0, l_LinksTypeConfigElement.Name);
                                 }
                             }
                         }
@@ -1511,7 +1511,7 @@ namespace Welririx.Billing
                                 {
                                     l_iQLinkSetupKey = l_QuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey;
                                     l_iQLinkLayoutKey = l_QuickLinkLayoutComp.AccountPageQLinkLayoutKey;
-                                    l_iDisplayOrder += (short)1;
+                                    l_iDisplayOrder += 1;
                                     l_sName = l_QuickLinkLayoutComp.QuickLink;
                                     l_dtGridRight.Rows.Add(l_iQLinkSetupKey,
                                         l_iQLinkLayoutKey,
@@ -1525,7 +1525,7 @@ namespace Welririx.Billing
                                     l_sName = l_QuickLinkLayoutComp.QuickLink;
                                     l_dtGridLeft.Rows.Add(l_iQLinkSetupKey,
                                         l_iQLinkLayoutKey,
-                                        (int)0,
+                                        0,
                                         l_sName);
                                 }
                             }
@@ -1591,7 +1591,7 @@ namespace Welririx.Billing
                                     l_LinksTypeConfigElement = l_LinksTypeConfigElement_Loopvar;
 
                                     l_iEmpKey++;
-                                    l_dtGridLeft.Rows.Add((int)1, l_iEmpKey,(int)0, l_LinksTypeConfigElement.Name);
+                                    l_dtGridLeft.Rows.Add(1, l_iEmpKey,0, l_LinksTypeConfigElement.Name);
                                 }
                             }
                         }
@@ -1610,7 +1610,7 @@ namespace Welririx.Billing
                                 {
                                     l_iQLinkSetupKey = l_QuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey;
                                     l_iQLinkLayoutKey = l_QuickLinkLayoutComp.AccountPageQLinkLayoutKey;
-                                    l_iDisplayOrder += (short)1;
+                                    l_iDisplayOrder += 1;
                                     l_sName = l_QuickLinkLayoutComp.QuickLink;
                                     l_dtGridRight.Rows.Add(l_iQLinkSetupKey,
                                         l_iQLinkLayoutKey,
@@ -1624,7 +1624,7 @@ namespace Welririx.Billing
                                     l_sName = l_QuickLinkLayoutComp.QuickLink;
                                     l_dtGridLeft.Rows.Add(l_iQLinkSetupKey,
                                         l_iQLinkLayoutKey,
-                                        (int)0,
+                                        0,
                                         l_sName);
                                 }
                             }
@@ -1742,23 +1742,23 @@ namespace Welririx.Billing
                             CheckBox l_LogsRecentChk = (CheckBox)FindControl("chkLogsMostRecent");
                             EditBox l_LogsRecentTextBox = (EditBox)FindControl("ebLogsMostRecent");
                             l_UseChkBox.Visible = true;
-                            l_UseChkBox.Checked = (l_FromSplit[0].ToString() == "Y") ? true : false;
-                            l_ResLastDaysChk.Checked = (l_FromSplit[1].ToString() == "Y") ? true : false;
-                            l_ResLastDaysTextBox.Enabled = (l_FromSplit[1].ToString() == "Y") ? true : false;
-                            l_ResLastDaysTextBox.Required = (l_FromSplit[1].ToString() == "Y") ? true : false;
-                            l_ResLastDaysTextBox.Text = (l_FromSplit[1].ToString() == "Y") ? l_FromSplit[2].ToString() : "";
-                            l_ResRecentChk.Checked = (l_FromSplit[3].ToString() == "Y") ? true : false;
-                            l_ResRecentTextBox.Enabled = (l_FromSplit[3].ToString() == "Y") ? true : false;
-                            l_ResRecentTextBox.Required = (l_FromSplit[3].ToString() == "Y") ? true : false;
-                            l_ResRecentTextBox.Text = (l_FromSplit[3].ToString() == "Y") ? l_FromSplit[4].ToString() : "";
-                            l_LogsLastDaysChk.Checked = (l_FromSplit[5].ToString() == "Y") ? true : false;
-                            l_LogsLastDaysTextBox.Enabled = (l_FromSplit[5].ToString() == "Y") ? true : false;
-                            l_LogsLastDaysTextBox.Required = (l_FromSplit[5].ToString() == "Y") ? true : false;
-                            l_LogsLastDaysTextBox.Text = (l_FromSplit[5].ToString() == "Y") ? l_FromSplit[6].ToString() : "";
-                            l_LogsRecentChk.Checked = (l_FromSplit[7].ToString() == "Y") ? true : false;
-                            l_LogsRecentTextBox.Enabled = (l_FromSplit[7].ToString() == "Y") ? true : false;
-                            l_LogsRecentTextBox.Required = (l_FromSplit[7].ToString() == "Y") ? true : false;
-                            l_LogsRecentTextBox.Text = (l_FromSplit[7].ToString() == "Y") ? l_FromSplit[8].ToString() : "";
+                            l_UseChkBox.Checked = l_FromSplit[0] == "Y";
+                            l_ResLastDaysChk.Checked = l_FromSplit[1] == "Y";
+                            l_ResLastDaysTextBox.Enabled = l_FromSplit[1] == "Y";
+                            l_ResLastDaysTextBox.Required = l_FromSplit[1] == "Y";
+                            l_ResLastDaysTextBox.Text = (l_FromSplit[1] == "Y") ? l_FromSplit[2] : "";
+                            l_ResRecentChk.Checked = l_FromSplit[3] == "Y";
+                            l_ResRecentTextBox.Enabled = l_FromSplit[3] == "Y";
+                            l_ResRecentTextBox.Required = l_FromSplit[3] == "Y";
+                            l_ResRecentTextBox.Text = (l_FromSplit[3] == "Y") ? l_FromSplit[4] : "";
+                            l_LogsLastDaysChk.Checked = l_FromSplit[5] == "Y";
+                            l_LogsLastDaysTextBox.Enabled = l_FromSplit[5] == "Y";
+                            l_LogsLastDaysTextBox.Required = l_FromSplit[5] == "Y";
+                            l_LogsLastDaysTextBox.Text = (l_FromSplit[5] == "Y") ? l_FromSplit[6] : "";
+                            l_LogsRecentChk.Checked = l_FromSplit[7] == "Y";
+                            l_LogsRecentTextBox.Enabled = l_FromSplit[7] == "Y";
+                            l_LogsRecentTextBox.Required = l_FromSplit[7] == "Y";
+                            l_LogsRecentTextBox.Text = (l_FromSplit[7] == "Y") ? l_FromSplit[8] : "";
 
                             if (CurrentUser.HasAccess((int)EAppUserPermission.AccountPagePersonalPreferEdit))
                             {

@@ -153,9 +153,7 @@ namespace Welririx.Billing
         protected override Result SetDefaultValues()
         {
             PageValidationMode = PageValidationMode.Server;
-            Result l_ScriptResult = Result.Success;
-
-            l_ScriptResult = base.SetDefaultValues();
+            Result l_ScriptResult = base.SetDefaultValues();
 
             if (l_ScriptResult.IsSuccess)
             {
@@ -186,9 +184,7 @@ namespace Welririx.Billing
         /// <returns> Result indicates status of Set method. </returns>
         public override Result InitView()
         {
-            Result l_Result = SetViewPage(this.PageUrl);
-
-            return l_Result;
+            return SetViewPage(this.PageUrl);
         }
 
 
@@ -263,8 +259,7 @@ namespace Welririx.Billing
 
             if (l_TreeState != null)
             {
-                string l_Data = string.Empty;
-                l_Data = l_TreeState.ActionNodeId.ToString().Trim();
+                string l_Data = l_TreeState.ActionNodeId.ToString().Trim();
                 // data format: SetupChoice-[Option] for parsing
 
                 if (!l_Data.Equals(string.Empty))
@@ -310,8 +305,7 @@ namespace Welririx.Billing
 
             if (l_TreeState != null)
             {
-                string l_Data = string.Empty;
-                l_Data = l_TreeState.ActionNodeId.ToString().Trim();
+                string l_Data = l_TreeState.ActionNodeId.ToString().Trim();
                 // data format: SetupChoice-[Option] for parsing
 
                 if (!l_Data.Equals(string.Empty))
@@ -378,11 +372,6 @@ namespace Welririx.Billing
                     string l_sLeftName;
                     foreach (DataRow l_DataRow in l_GridLeft.Data.Table.Rows)
                     {
-                        l_iLeftSetupKey = NullDefault.IntDefault;
-                        l_iLeftGroupKey = NullDefault.IntDefault;
-                        l_sLeftName = NullDefault.StringDefault;
-
-
                         l_iLeftSetupKey = Converter.CastToInt(l_DataRow["gcLeftSetupKey"]);
                         l_iLeftGroupKey = Converter.CastToInt(l_DataRow["gcLeftGroupKey"]);
                         l_sLeftName = Converter.CastToString(l_DataRow["gcLeftName"]);
@@ -452,11 +441,6 @@ namespace Welririx.Billing
                     string l_sRightName;
                     foreach (DataRow l_DataRow in l_GridRight.Data.Table.Rows)
                     {
-                        l_iRightSetupKey = NullDefault.IntDefault;
-                        l_iRightGroupKey = NullDefault.IntDefault;
-                        l_sRightName = NullDefault.StringDefault;
-
-
                         l_iRightSetupKey = Converter.CastToInt(l_DataRow["gcRightSetupKey"]);
                         l_iRightGroupKey = Converter.CastToInt(l_DataRow["gcRightGroupKey"]);
                         l_sRightName = Converter.CastToString(l_DataRow["gcRightName"]);
@@ -523,11 +507,6 @@ namespace Welririx.Billing
                     string l_sRightName;
                     foreach (DataRow l_DataRow in l_GridRight.Data.Table.Rows)
                     {
-                        l_iRightSetupKey = NullDefault.IntDefault;
-                        l_iRightGroupKey = NullDefault.IntDefault;
-                        l_sRightName = NullDefault.StringDefault;
-
-
                         l_iRightSetupKey = Converter.CastToInt(l_DataRow["gcRightSetupKey"]);
                         l_iRightGroupKey = Converter.CastToInt(l_DataRow["gcRightGroupKey"]);
                         l_sRightName = Converter.CastToString(l_DataRow["gcRightName"]);
@@ -576,8 +555,7 @@ namespace Welririx.Billing
             Result l_Result = Result.Success;
             if (VContext.SourceID.Contains("chkResolvedActivitiesLastDays"))
             {
-                bool l_iResLastDaysChk = NullDefault.BoolDefault;
-                l_iResLastDaysChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesLastDays")];
+                bool l_iResLastDaysChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesLastDays")];
                 if (l_iResLastDaysChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesLastDays"), "enabled", true));
@@ -591,8 +569,7 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkResolvedActivitiesMostRecent"))
             {
-                bool l_iResRecentChk = NullDefault.BoolDefault;
-                l_iResRecentChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesMostRecent")];
+                bool l_iResRecentChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesMostRecent")];
                 if (l_iResRecentChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesMostRecent"), "enabled", true));
@@ -606,8 +583,7 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkLogsLastDays"))
             {
-                bool l_iLogsLastDaysChk = NullDefault.BoolDefault;
-                l_iLogsLastDaysChk = (bool)ControlValues[GetDecoratedName("chkLogsLastDays")];
+                bool l_iLogsLastDaysChk = (bool)ControlValues[GetDecoratedName("chkLogsLastDays")];
                 if (l_iLogsLastDaysChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsLastDays"), "enabled", true));
@@ -621,8 +597,7 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkLogsMostRecent"))
             {
-                bool l_iLogsMostRecentChk = NullDefault.BoolDefault;
-                l_iLogsMostRecentChk = (bool)ControlValues[GetDecoratedName("chkLogsMostRecent")];
+                bool l_iLogsMostRecentChk = (bool)ControlValues[GetDecoratedName("chkLogsMostRecent")];
                 if (l_iLogsMostRecentChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsMostRecent"), "enabled", true));
@@ -1099,8 +1074,7 @@ namespace Welririx.Billing
         /// </summary>
         public bool ValidatePageControls()
         {
-            bool bSta = base.ValidatePageControls();
-            return bSta;
+            return base.ValidatePageControls();
         }
 
         #region Utility Methods
@@ -1486,11 +1460,8 @@ namespace Welririx.Billing
 
                                 int l_iEmpKey = 1000;
 
-                                Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement;
-                                foreach (Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement_Loopvar in l_LinksTypesConfigElement.Types)
+                                foreach (Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement in l_LinksTypesConfigElement.Types)
                                 {
-                                    l_LinksTypeConfigElement = l_LinksTypeConfigElement_Loopvar;
-
                                     l_iEmpKey++;
                                     l_dtGridLeft.Rows.Add(1, l_iEmpKey, 0, l_LinksTypeConfigElement.Name);
                                 }
@@ -1585,11 +1556,8 @@ namespace Welririx.Billing
                             {
 
                                 int l_iEmpKey = 1000;
-                                Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement;
-                                foreach (Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement_Loopvar in l_LinksTypesConfigElement.Types)
+                                foreach (Welririx.Core.ConfigurationNew.Derived.Billing.LinksTypeConfigElement l_LinksTypeConfigElement in l_LinksTypesConfigElement.Types)
                                 {
-                                    l_LinksTypeConfigElement = l_LinksTypeConfigElement_Loopvar;
-
                                     l_iEmpKey++;
                                     l_dtGridLeft.Rows.Add(1, l_iEmpKey,0, l_LinksTypeConfigElement.Name);
                                 }
@@ -1921,11 +1889,6 @@ namespace Welririx.Billing
                 string l_sName;
                 foreach (DataRow l_DataRow in l_GridControl.Data.Table.Rows)
                 {
-                    l_iSetupKey = NullDefault.IntDefault;
-                    l_iGroupKey = NullDefault.IntDefault;
-                    l_iOrder = NullDefault.ShortDefault;
-                    l_sName = NullDefault.StringDefault;
-
                     l_iSetupKey = Converter.CastToInt(l_DataRow[0]);
                     l_iGroupKey = Converter.CastToInt(l_DataRow[1]);
                     l_iOrder = Converter.CastToInt(l_DataRow[2]);

@@ -555,8 +555,8 @@ namespace Welririx.Billing
             Result l_Result = Result.Success;
             if (VContext.SourceID.Contains("chkResolvedActivitiesLastDays"))
             {
-                bool l_iResLastDaysChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesLastDays")];
-                if (l_iResLastDaysChk)
+                bool l_bResLastDaysChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesLastDays")];
+                if (l_bResLastDaysChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesLastDays"), "enabled", true));
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesLastDays"), "Required", "true"));
@@ -569,8 +569,8 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkResolvedActivitiesMostRecent"))
             {
-                bool l_iResRecentChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesMostRecent")];
-                if (l_iResRecentChk)
+                bool l_bResRecentChk = (bool)ControlValues[GetDecoratedName("chkResolvedActivitiesMostRecent")];
+                if (l_bResRecentChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesMostRecent"), "enabled", true));
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebResolvedActivitiesMostRecent"), "Required", "true"));
@@ -583,8 +583,8 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkLogsLastDays"))
             {
-                bool l_iLogsLastDaysChk = (bool)ControlValues[GetDecoratedName("chkLogsLastDays")];
-                if (l_iLogsLastDaysChk)
+                bool l_bLogsLastDaysChk = (bool)ControlValues[GetDecoratedName("chkLogsLastDays")];
+                if (l_bLogsLastDaysChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsLastDays"), "enabled", true));
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsLastDays"), "Required", "true"));
@@ -597,8 +597,8 @@ namespace Welririx.Billing
             }
             else if (VContext.SourceID.Contains("chkLogsMostRecent"))
             {
-                bool l_iLogsMostRecentChk = (bool)ControlValues[GetDecoratedName("chkLogsMostRecent")];
-                if (l_iLogsMostRecentChk)
+                bool l_bLogsMostRecentChk = (bool)ControlValues[GetDecoratedName("chkLogsMostRecent")];
+                if (l_bLogsMostRecentChk)
                 {
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsMostRecent"), "enabled", true));
                     l_Result += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName("ebLogsMostRecent"), "Required", "true"));
@@ -628,7 +628,7 @@ namespace Welririx.Billing
             string l_sSelectedOption = (string)GetStateValue(m_State_SelectOption);
             string l_sSaveAction = (string)GetStateValue(m_State_SaveAction);
             bool l_bUseDefault_Changed = (bool)GetStateValue(m_State_UseDefault_Change);
-            int l_AccountPageGroupSetupKey = NullDefault.IntDefault;
+            int l_AccountPageSetupKey = NullDefault.IntDefault;
             bool l_ResLastDaysDefChk;
             string l_ResLastDaysTextbox;
             bool l_ResMostRecentDefChk;
@@ -676,20 +676,20 @@ namespace Welririx.Billing
                     {
                         if (l_sSelectedOption.CompareTo(m_DEFAULT) == 0)
                         {
-                            IMapDefaultPreferences getComp = CompList.GetByID(m_Preferences_Component) as IMapDefaultPreferences;
+                            IMapDefaultPreferences l_DefaultPreferencesComp = CompList.GetByID(m_Preferences_Component) as IMapDefaultPreferences;
 
                             if (l_Result.IsSuccess)
                             {
-                                getComp.Option1 = l_ResLastDaysDefChk;
-                                getComp.Option2 = l_ResMostRecentDefChk;
-                                getComp.Option3 = l_LogsLastDaysDefChk;
-                                getComp.Option4 = l_LogsMostRecentDefChk;
-                                getComp.Value1 = (l_ResLastDaysDefChk == true) ? Converter.ConvertToInt32(l_ResLastDaysTextbox) : 0;
-                                getComp.Value2 = (l_ResMostRecentDefChk == true) ? Converter.ConvertToInt32(l_ResMostRecentTextbox) : 0;
-                                getComp.Value3 = (l_LogsLastDaysDefChk == true) ? Converter.ConvertToInt32(l_LogsLastDaysTextbox) : 0;
-                                getComp.Value4 = (l_LogsMostRecentDefChk == true) ? Converter.ConvertToInt32(l_LogsMostRecentTextbox) : 0;
+                                l_DefaultPreferencesComp.Option1 = l_ResLastDaysDefChk;
+                                l_DefaultPreferencesComp.Option2 = l_ResMostRecentDefChk;
+                                l_DefaultPreferencesComp.Option3 = l_LogsLastDaysDefChk;
+                                l_DefaultPreferencesComp.Option4 = l_LogsMostRecentDefChk;
+                                l_DefaultPreferencesComp.Value1 = (l_ResLastDaysDefChk == true) ? Converter.ConvertToInt32(l_ResLastDaysTextbox) : 0;
+                                l_DefaultPreferencesComp.Value2 = (l_ResMostRecentDefChk == true) ? Converter.ConvertToInt32(l_ResMostRecentTextbox) : 0;
+                                l_DefaultPreferencesComp.Value3 = (l_LogsLastDaysDefChk == true) ? Converter.ConvertToInt32(l_LogsLastDaysTextbox) : 0;
+                                l_DefaultPreferencesComp.Value4 = (l_LogsMostRecentDefChk == true) ? Converter.ConvertToInt32(l_LogsMostRecentTextbox) : 0;
 
-                                l_Result += getComp.Update();
+                                l_Result += l_DefaultPreferencesComp.Update();
                             }
                         }
                         else if (l_sSelectedOption.CompareTo(m_PERSONAL) == 0)
@@ -774,7 +774,7 @@ namespace Welririx.Billing
 
                             if (l_Result.IsSuccess)
                             {
-                                l_AccountPageGroupSetupKey = l_AccountPageGroupSetupComp.AccountPageGroupSetupKey;
+                                l_AccountPageSetupKey = l_AccountPageGroupSetupComp.AccountPageGroupSetupKey;
                             }
 
                             if (l_Result.IsSuccess && l_AccountPageGroupSetupComp.IsDefault.CompareTo("N") == 0)
@@ -811,7 +811,7 @@ namespace Welririx.Billing
 
                                     if (l_sSaveAction.CompareTo(m_Add) == 0)
                                     {
-                                        l_AccountPageGroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageGroupSetupKey;
+                                        l_AccountPageGroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageSetupKey;
                                         l_AccountPageGroupLayoutComp.AccountPageGroupLayoutKey = NullDefault.IntDefault;
                                         l_AccountPageGroupLayoutComp.GroupName = Converter.CastToString(l_DataRow["gcRightName"]);
                                     }
@@ -851,7 +851,7 @@ namespace Welririx.Billing
 
                                             if (l_sSaveAction.CompareTo(m_Add) == 0)
                                             {
-                                                l_AccountPageGroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageGroupSetupKey;
+                                                l_AccountPageGroupLayoutComp.AccountPageGroupSetup.AccountPageGroupSetupKey = l_AccountPageSetupKey;
                                                 l_AccountPageGroupLayoutComp.AccountPageGroupLayoutKey = NullDefault.IntDefault;
                                                 l_AccountPageGroupLayoutComp.GroupName = Converter.CastToString(l_DataRow["gcLeftName"]);
                                             }
@@ -911,7 +911,7 @@ namespace Welririx.Billing
 
                             if (l_Result.IsSuccess)
                             {
-                                l_AccountPageGroupSetupKey = l_AccountPageQuickLinkSetupComp.AccountPageQLinkSetupKey;
+                                l_AccountPageSetupKey = l_AccountPageQuickLinkSetupComp.AccountPageQLinkSetupKey;
                             }
 
                             if (l_Result.IsSuccess && l_AccountPageQuickLinkSetupComp.IsDefault.CompareTo("N") == 0)
@@ -951,7 +951,7 @@ namespace Welririx.Billing
 
                                     if (l_sSaveAction.CompareTo(m_Add) == 0)
                                     {
-                                        l_AccountPageQuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageGroupSetupKey;
+                                        l_AccountPageQuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageSetupKey;
                                         l_AccountPageQuickLinkLayoutComp.AccountPageQLinkLayoutKey = NullDefault.IntDefault;
                                         l_AccountPageQuickLinkLayoutComp.QuickLink = Converter.CastToString(l_DataRow["gcRightName"]);
                                     }
@@ -991,7 +991,7 @@ namespace Welririx.Billing
 
                                             if (l_sSaveAction.CompareTo(m_Add) == 0)
                                             {
-                                                l_AccountPageQuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageGroupSetupKey;
+                                                l_AccountPageQuickLinkLayoutComp.AccountPageQLinkSetup.AccountPageQLinkSetupKey = l_AccountPageSetupKey;
                                                 l_AccountPageQuickLinkLayoutComp.AccountPageQLinkLayoutKey = NullDefault.IntDefault;
                                                 l_AccountPageQuickLinkLayoutComp.QuickLink = Converter.CastToString(l_DataRow["gcLeftName"]);
                                             }
